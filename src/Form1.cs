@@ -333,7 +333,8 @@ namespace ControlCenterTray
             Thread.Sleep(100);
             serviceController1.ExecuteCommand(0xB9);
             //First run, copy necessory registry setup
-            MyFirstRun = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\ControlCenter", "FirstRun", "Return this default if NoSuchName does not exist.");
+            // A missing key reads as null, as Registry.GetValue gives on Windows (Mono's gives the default).
+            MyFirstRun = (string)Registry.CurrentUser.OpenSubKey("Software\\ControlCenter")?.GetValue("FirstRun", "Return this default if NoSuchName does not exist.");
             if ((null == MyFirstRun) || (MyFirstRun == "0"))
             {
                 // Written before the power calls, so a failure in them does not make this block
