@@ -30,10 +30,11 @@ namespace WindowsApi
             return int.TryParse(Read(name), out value) ? value : missing;
         }
 
-        /// <summary>Calls changed on a background thread each time one of the files changes.</summary>
+        /// <summary>Calls changed on a background thread each time one of the files is written.</summary>
         public static void Watch(string[] names, Action changed)
         {
-            Func<string> read = () => string.Join("\n", names.Select(Read));
+            string[] paths = names.Select(Path).ToArray();
+            Func<string> read = () => string.Join("\n", paths.Select(p => File.Exists(p) ? File.GetLastWriteTimeUtc(p).Ticks + File.ReadAllText(p) : null));
             string last = read();
             Thread watcher = new Thread(() =>
             {
