@@ -104,6 +104,14 @@ namespace ControlCenterTray.Tests
             Process.Start("mono", Service + " " + string.Join(" ", entries)).WaitForExit();
         }
 
+        /// <summary>A hotkey entry, returned from once the tray has handled it: the volume step sent after it shows.</summary>
+        public void Press(string entry)
+        {
+            string volume = Read("volume");
+            Hotkey(entry, "Arg001^190");
+            Assert.True(WaitFor(() => Read("volume") != volume));
+        }
+
         public static bool WaitFor(Func<bool> condition, int seconds = 10)
         {
             for (DateTime end = DateTime.Now.AddSeconds(seconds); !condition(); Thread.Sleep(100))
@@ -144,8 +152,15 @@ namespace ControlCenterTray.Tests
                 ui.Join(10000);
             }
             File.WriteAllText(OemIni, shippedOemIni);
-            Process.Start("kill", Read("PowerBiosServer.pid")).WaitForExit();
+            StopService();
             Directory.Delete(State, true);
+        }
+
+        public void StopService()
+        {
+            string service = Read("PowerBiosServer.pid");
+            Process.Start("kill", service).WaitForExit();
+            WaitFor(() => !Directory.Exists("/proc/" + service));
         }
     }
 }

@@ -14,14 +14,26 @@ namespace WindowsApi
         public static string Path(string name)
         {
             string dir = Environment.GetEnvironmentVariable("STUB_STATE");
-            dir = string.IsNullOrEmpty(dir) ? "/tmp/stub-state" : dir;
-            Directory.CreateDirectory(dir);
-            return System.IO.Path.Combine(dir, name);
+            return System.IO.Path.Combine(string.IsNullOrEmpty(dir) ? "/tmp/stub-state" : dir, name);
         }
 
         public static string Read(string name)
         {
-            return File.Exists(Path(name)) ? File.ReadAllText(Path(name)).Trim() : null;
+            string text = Text(Path(name));
+            return text == null ? null : text.Trim();
+        }
+
+        /// <summary>The file's text, or null when it is missing; it may be written meanwhile.</summary>
+        private static string Text(string path)
+        {
+            if (!File.Exists(path))
+            {
+                return null;
+            }
+            using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+            {
+                return reader.ReadToEnd();
+            }
         }
 
         public static int ReadInt(string name, int missing)
@@ -34,7 +46,7 @@ namespace WindowsApi
         public static void Watch(string[] names, Action changed)
         {
             string[] paths = names.Select(Path).ToArray();
-            Func<string> read = () => string.Join("\n", paths.Select(p => File.Exists(p) ? File.GetLastWriteTimeUtc(p).Ticks + File.ReadAllText(p) : null));
+            Func<string> read = () => string.Join("\n", paths.Select(p => File.GetLastWriteTimeUtc(p).Ticks + Text(p)));
             string last = read();
             Thread watcher = new Thread(() =>
             {
