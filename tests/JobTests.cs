@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -22,7 +23,7 @@ namespace ControlCenterTray.Tests
         }
 
         [Fact]
-        public void FirstRunSetsThePowerPlanOnce()
+        public void FirstRunSetsThePowerPlan()
         {
             using (Tray tray = new Tray(t => Registry.CurrentUser.DeleteSubKeyTree(@"Software\ControlCenter", false)))
             {
@@ -130,7 +131,7 @@ namespace ControlCenterTray.Tests
     /// <summary>The jobs that need the tray in a process of its own, started with stubs/run.</summary>
     public class OwnProcessJobTests : IDisposable
     {
-        private readonly System.Diagnostics.Process trayer = System.Diagnostics.Process.Start("trayer");
+        private readonly Process trayer = Process.Start("trayer");
 
         public void Dispose()
         {
@@ -172,7 +173,7 @@ namespace ControlCenterTray.Tests
         {
             using (Tray tray = new Tray(ownProcess: true))
             {
-                System.Diagnostics.Process second = Tray.Start();
+                Process second = Tray.Start();
                 Assert.True(second.WaitForExit(30000));
                 Assert.Equal("started", tray.Read("ControlCenter"));
                 Assert.True(Tray.Sh("pgrep -f ControlCenterTray.exe") != "");

@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -12,7 +15,7 @@ namespace ControlCenterTray.Tests
         {
             using (Tray tray = new Tray(t => { Registry.SetValue(Tray.JackKey, "HP_JACK_STATUS", "1"); t.Write("volume", 30); }))
             {
-                System.Func<bool> shown = () => tray.Invoke(() => tray.Form.Visible);
+                Func<bool> shown = () => tray.Invoke(() => tray.Form.Visible);
                 tray.Write("volume", 50);
                 Assert.True(Tray.WaitFor(shown));
                 tray.Write("mute", 1);
@@ -27,7 +30,7 @@ namespace ControlCenterTray.Tests
                 Assert.False(shown());
                 tray.Write("volume", 52);
                 Assert.True(Tray.WaitFor(shown));
-                tray.Call("WndProc", Message.Create(System.IntPtr.Zero, (int)tray.Field("JackEvent"), System.IntPtr.Zero, System.IntPtr.Zero));
+                tray.Call("WndProc", Message.Create(IntPtr.Zero, (int)tray.Field("JackEvent"), IntPtr.Zero, IntPtr.Zero));
                 Assert.False(shown());
             }
         }
@@ -92,7 +95,7 @@ namespace ControlCenterTray.Tests
             {
                 using (Tray tray = new Tray(t =>
                 {
-                    System.IO.File.WriteAllText(Tray.OemIni, "[H2RAM]\nECRAMBASE=FE00\n");
+                    File.WriteAllText(Tray.OemIni, "[H2RAM]\nECRAMBASE=FE00\n");
                     t.Write("Win32_PnPEntity", devices);
                     Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\services\AirplaneModeHid\Parameters").Close();
                 }, ownProcess: true))
@@ -123,7 +126,7 @@ namespace ControlCenterTray.Tests
                 tray.StopService();
                 tray.Call("Open128");
                 Assert.False((bool)tray.Field("FirstRun"));
-                System.Diagnostics.Process.Start("mono", Tray.Service);
+                Process.Start("mono", Tray.Service);
                 Assert.True(Tray.WaitFor(() => { tray.Call("Open128"); return (bool)tray.Field("FirstRun"); }));
                 Assert.EndsWith("command 128", tray.Read("PowerBiosServer.log"));
             }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using ControlCenterTray;
 using Microsoft.Win32;
 using Xunit;
 
