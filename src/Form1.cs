@@ -286,7 +286,21 @@ namespace ControlCenterTray
             //check if driver is running, if not, start driver.
             while (serviceController1.Status != ServiceControllerStatus.Running)
             {
-                serviceController1.Start();
+                // A service that is still starting is waited for. One that is stopped and cannot
+                // start, e.g. disabled, ends the tray, which cannot work without it.
+                try
+                {
+                    if (serviceController1.Status == ServiceControllerStatus.Stopped)
+                    {
+                        serviceController1.Start();
+                    }
+                }
+                catch (InvalidOperationException ex)
+                {
+                    MessageBox.Show(ex.Message);
+                    this.notifyIcon1.Visible = false;
+                    System.Environment.Exit(0);
+                }
                 Thread.Sleep(5000);
                 serviceController1.Refresh();
             }
