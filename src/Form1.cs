@@ -347,8 +347,8 @@ namespace ControlCenterTray
             Thread.Sleep(100);
             serviceController1.ExecuteCommand(0xB9);
             //First run, copy necessory registry setup
-            // A missing key reads as null, as Registry.GetValue gives on Windows (Mono's gives the default).
-            MyFirstRun = (string)Registry.CurrentUser.OpenSubKey("Software\\ControlCenter")?.GetValue("FirstRun", "Return this default if NoSuchName does not exist.");
+            // A missing key or FirstRun value reads as null.
+            MyFirstRun = (string)Registry.CurrentUser.OpenSubKey("Software\\ControlCenter")?.GetValue("FirstRun");
             if ((null == MyFirstRun) || (MyFirstRun == "0"))
             {
                 // Written before the power calls, so a failure in them does not make this block
