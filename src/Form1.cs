@@ -677,7 +677,9 @@ namespace ControlCenterTray
                                 string fPath = path + DateTime.Now.ToString("yyyyMMddHHmmss");
                                 SoundPlayer sndCamera = new SoundPlayer(Properties.Resources.camera);
                                 sndCamera.Play();
-                                captureBitmap.Save(fPath + @".jpg");
+                                captureBitmap.Save(fPath + @".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
+                                captureGraphics.Dispose();
+                                captureBitmap.Dispose();
                                 System.Threading.Thread.Sleep(1000);
                                 SetBrightness(currentBrightness);
                             }
