@@ -946,12 +946,12 @@ namespace ControlCenterTray
                 RegistryKey Key = Reg.OpenSubKey(@"SYSTEM\CurrentControlSet\services\AirplaneModeHid\Parameters\", false);
                 if (Key == null)
                 {
-                    Key = Reg.OpenSubKey(@"SYSTEM\CurrentControlSet\services\AirplaneModeHid\", false);
+                    Key = Reg.OpenSubKey(@"SYSTEM\CurrentControlSet\services\AirplaneModeHid\", true);
                     if (Key == null)
                     {
-                        Key = Reg.OpenSubKey(@"SYSTEM\CurrentControlSet\services\", false);
+                        Key = Reg.OpenSubKey(@"SYSTEM\CurrentControlSet\services\", true);
                         Key.CreateSubKey("AirplaneModeHid");
-                        Key = Reg.OpenSubKey(@"SYSTEM\CurrentControlSet\services\AirplaneModeHid\", false);
+                        Key = Reg.OpenSubKey(@"SYSTEM\CurrentControlSet\services\AirplaneModeHid\", true);
                     }
                     Key.CreateSubKey("Parameters");
                     Key = Reg.OpenSubKey(@"SYSTEM\CurrentControlSet\services\AirplaneModeHid\Parameters\", false);
@@ -962,6 +962,7 @@ namespace ControlCenterTray
                 // Returns without changes when the device reports "0" or was not found.
                 if ((status == "unknown") || (status == "0"))
                 {
+                    Key.Close();
                     return;
                 }
                 // An empty or missing ECRAMBASE value sends the H2RAM.exe request and prompts for
@@ -1007,6 +1008,7 @@ namespace ControlCenterTray
             // A missing Parameters key counts as an empty MofImagePath and sends the FixMOF.exe
             // request.
             string Current = (Key == null) ? "" : Key.GetValue("MofImagePath", "").ToString();
+            Key?.Close();
             if (Current == "")
             {
                 eventLog2.WriteEntry("FixMOF.exe");
