@@ -133,8 +133,7 @@ namespace ControlCenterTray
             // carries the jack state.
             if (m.Msg == JackEvent)
             {
-                int wParam32 = m.WParam.ToInt32();
-                JackStatus = Convert.ToString(wParam32);
+                JackStatus = Convert.ToString(m.WParam.ToInt32());
                 gethp();
 
             }
@@ -230,7 +229,7 @@ namespace ControlCenterTray
             // Rounds to two places before scaling. A scalar of 0.376 becomes 0.38 and then 38,
             // which is above the 37 threshold. The constructor rounds the percentage instead and
             // gets the same 38 for this input.
-            double v = Math.Round((double)data.MasterVolume, 2);
+            double v = Math.Round(data.MasterVolume, 2);
             Volume = (int)(v * 100);
             Mute = data.Muted;
           
@@ -356,15 +355,15 @@ namespace ControlCenterTray
                 Registry.SetValue("HKEY_CURRENT_USER\\Software\\ControlCenter", "FirstRun", "1");
                 // The second argument is in seconds, per the existing notes: 300 is 5 minutes and
                 // 120 is 2 minutes, so the 1200 below is 20 minutes.
-                int dwVideoTimeoutAC = SetVideoTimeoutAC(1, 300);//5min
-                dwVideoTimeoutAC = SetVideoTimeoutAC(2, 300);//5min
-                dwVideoTimeoutAC = SetVideoTimeoutAC(3, 300);//5min
-                int dwVideoDimAC = SetVideoDimAC(1, 300);//5min
-                dwVideoDimAC = SetVideoDimAC(2, 300);//5min
-                dwVideoDimAC = SetVideoDimAC(3, 120);//2min
-                int dwHDDTimeoutAC = SetHDDTimeoutAC(1, 1200);
-                dwHDDTimeoutAC = SetHDDTimeoutAC(2, 1200);
-                dwHDDTimeoutAC = SetHDDTimeoutAC(3, 1200);
+                SetVideoTimeoutAC(1, 300);//5min
+                SetVideoTimeoutAC(2, 300);//5min
+                SetVideoTimeoutAC(3, 300);//5min
+                SetVideoDimAC(1, 300);//5min
+                SetVideoDimAC(2, 300);//5min
+                SetVideoDimAC(3, 120);//2min
+                SetHDDTimeoutAC(1, 1200);
+                SetHDDTimeoutAC(2, 1200);
+                SetHDDTimeoutAC(3, 1200);
                 ReloadActivePowerPlan();
             }
             this.Size = new Size(426, 147);
@@ -418,9 +417,7 @@ namespace ControlCenterTray
             if (iFix3GLinkID == 1)
             {
                 iLinkIDs = 0x08000001;
-                string strLinkID;
-                strLinkID = Convert.ToString(iLinkIDs);
-                eventLog2.WriteEntry(strLinkID);
+                eventLog2.WriteEntry(Convert.ToString(iLinkIDs));
                 System.Threading.Thread.Sleep(100);
                 serviceController1.ExecuteCommand(0xF9);
                 return;
@@ -429,18 +426,13 @@ namespace ControlCenterTray
             if (iFix3GLinkID == 1)
             {
                 iLinkIDs = 0x08000001;
-                string strLinkID;
-                strLinkID = Convert.ToString(iLinkIDs);
-                eventLog2.WriteEntry(strLinkID);
+                eventLog2.WriteEntry(Convert.ToString(iLinkIDs));
                 System.Threading.Thread.Sleep(100);
                 serviceController1.ExecuteCommand(0xF9);
                 return;
             }
             iLinkIDs = 0x08000000;
-            string SstrLinkID;
-            SstrLinkID = Convert.ToString(iLinkIDs);
-
-            eventLog2.WriteEntry(SstrLinkID);
+            eventLog2.WriteEntry(Convert.ToString(iLinkIDs));
             System.Threading.Thread.Sleep(100);
             serviceController1.ExecuteCommand(0xF9);
         }
@@ -665,8 +657,6 @@ namespace ControlCenterTray
                                 IntPtr dc1 = captureGraphics.GetHdc();
                                 captureGraphics.ReleaseHdc(dc1);
                                 string path = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
-                                DateTime oTime = DateTime.Now;
-                                oTime.Ticks.ToString();
                                 if (path.Substring(path.Length - 1, 1) != @"\")
                                 {
                                     path += @"\";
@@ -692,8 +682,8 @@ namespace ControlCenterTray
                             // 0x5B is VK_LWIN, flag 1 is KEYEVENTF_EXTENDEDKEY and 2 is
                             // KEYEVENTF_KEYUP, so this is one press and release of the left
                             // Windows key.
-                            keybd_event(keyA, (byte)0x45, action0, 0);
-                            keybd_event(keyA, (byte)0x45, action0 | action1, 0);
+                            keybd_event(keyA, 0x45, action0, 0);
+                            keybd_event(keyA, 0x45, action0 | action1, 0);
                             break;
                         case 0xBA:
                             // Beeps at once because the timer's first tick comes 8 s after it is
@@ -717,8 +707,7 @@ namespace ControlCenterTray
                 }
                 else if (Args[0] == "Arg057")
                 {
-                    int MB_ID = Convert.ToInt32(Args[1]);
-                    this.MB_ID = MB_ID;
+                    MB_ID = Convert.ToInt32(Args[1]);
                     // MyFirstRun still holds the value read in Load before it was set to "1", so
                     // this runs for every Arg057 entry during the first session. MB_ID values 1
                     // and 2 are excluded.
@@ -873,8 +862,7 @@ namespace ControlCenterTray
         }
         private void CheckAirplan()
         {
-            string airStatus = "0";
-            airStatus = CheckAirplaneDevStatus();
+            string airStatus = CheckAirplaneDevStatus();
             CheckAirplaneReg(airStatus);
            
         }
