@@ -30,7 +30,7 @@ namespace ControlCenterTray
         public int SC_MONITORPOWER = 0xF170;
         private string MyFirstRun;
         Battery.PowerStatus power = new Battery.PowerStatus();
-        private int SaveBrigtness;
+        private int SaveBrightness;
         private bool LockBrightness;
         private int BrightnessValueNow = 100;
 
@@ -269,7 +269,7 @@ namespace ControlCenterTray
             notifyIcon1.Visible = true;
             ReadOemIni();
             int Brightness = GetBrightness();
-            // Startup caps brightness at 76 before the value is saved as SaveBrigtness further
+            // Startup caps brightness at 76 before the value is saved as SaveBrightness further
             // down.
             if (Brightness > 76)
             {
@@ -383,10 +383,10 @@ namespace ControlCenterTray
             serviceController1.ExecuteCommand(0xFF);
             SetMonitorEvent();
             BrightnessValueNow = GetBrightness();
-            SaveBrigtness = BrightnessValueNow;
+            SaveBrightness = BrightnessValueNow;
             ACLightSensorStatus = GetACLightSensor();
             power.UpdatePowerInfo();
-            // At 21 percent or less the brightness is locked and capped at 50. SaveBrigtness keeps
+            // At 21 percent or less the brightness is locked and capped at 50. SaveBrightness keeps
             // the uncapped value, e.g. 76, for CheckBattery20 to restore once the battery is above
             // 21.
             if (power.BatteryLifePercent <= 21)
@@ -441,11 +441,11 @@ namespace ControlCenterTray
             // "null" is the default text, so a missing section or key reads back as "null" and the
             // current value is kept. The builder is reused, and each call overwrites it.
             StringBuilder str = new StringBuilder(255);
-            string section32 = "null";
-            int size32 = 255;
+            string defaultText = "null";
+            int bufferSize = 255;
             try
             {
-                GetPrivateProfileString("info", "version", section32, str, size32, Application.StartupPath + @"\oem.ini");
+                GetPrivateProfileString("info", "version", defaultText, str, bufferSize, Application.StartupPath + @"\oem.ini");
 
                 if (str.ToString() != "null")
                 {
@@ -453,7 +453,7 @@ namespace ControlCenterTray
                     // catch then skips the AudioWarning read too.
                     notifyIcon1.Text = str.ToString();
                 }
-                GetPrivateProfileString("info", "AudioWarning", section32, str, size32, Application.StartupPath + @"\oem.ini");
+                GetPrivateProfileString("info", "AudioWarning", defaultText, str, bufferSize, Application.StartupPath + @"\oem.ini");
                 if (str.ToString() != "null")
                 {
                     // Non-numeric text throws and keeps the initial 1. Any value other than 1
@@ -675,15 +675,15 @@ namespace ControlCenterTray
                             }
                             break;
                         case 0x171:
-                            byte keyA;
-                            uint action0 = 1;
-                            uint action1 = 2;
-                            keyA = 0x5B;
+                            byte leftWindowsKey;
+                            uint extendedKey = 1;
+                            uint keyUp = 2;
+                            leftWindowsKey = 0x5B;
                             // 0x5B is VK_LWIN, flag 1 is KEYEVENTF_EXTENDEDKEY and 2 is
                             // KEYEVENTF_KEYUP, so this is one press and release of the left
                             // Windows key.
-                            keybd_event(keyA, 0x45, action0, 0);
-                            keybd_event(keyA, 0x45, action0 | action1, 0);
+                            keybd_event(leftWindowsKey, 0x45, extendedKey, 0);
+                            keybd_event(leftWindowsKey, 0x45, extendedKey | keyUp, 0);
                             break;
                         case 0xBA:
                             // Beeps at once because the timer's first tick comes 8 s after it is
@@ -802,7 +802,7 @@ namespace ControlCenterTray
                         return;
                     }
                     BrightnessValueNow = GetBrightness();
-                    SaveBrigtness = BrightnessValueNow;
+                    SaveBrightness = BrightnessValueNow;
                     if (BrightnessValueNow > 50)
                     {
                         SetBrightness(50);
@@ -815,7 +815,7 @@ namespace ControlCenterTray
                     {
                         return;
                     }
-                    SetBrightness(SaveBrigtness);
+                    SetBrightness(SaveBrightness);
                     LockBrightness = false;
                 }
             }
@@ -825,12 +825,12 @@ namespace ControlCenterTray
         }
         private void SetMonitorEvent()
         {
-            string CommandLine = "root\\wmi";
+            string scope = "root\\wmi";
             string query = "SELECT * FROM WmiMonitorBrightnessEvent";
             // No extra context, a 1 s timeout and a block size of 1, so events arrive one at a
             // time.
             EventWatcherOptions MyOptions = new EventWatcherOptions(null, new TimeSpan(0, 0, 1), 1);
-            ManagementEventWatcher watcher = new ManagementEventWatcher(CommandLine, query, MyOptions);
+            ManagementEventWatcher watcher = new ManagementEventWatcher(scope, query, MyOptions);
             watcher.EventArrived += new EventArrivedEventHandler(watcher_EventArrived);
             watcher.Start();
         }
@@ -860,7 +860,7 @@ namespace ControlCenterTray
             {
             }
         }
-        private void CheckAirplan()
+        private void CheckAirplane()
         {
             string airStatus = CheckAirplaneDevStatus();
             CheckAirplaneReg(airStatus);
@@ -910,9 +910,9 @@ namespace ControlCenterTray
             try
             {
                 StringBuilder str = new StringBuilder(255);
-                string section32 = "null";
-                int size32 = 255;
-                GetPrivateProfileString("H2RAM", "ECRAMBASE", section32, str, size32, Application.StartupPath + @"\oem.ini");
+                string defaultText = "null";
+                int bufferSize = 255;
+                GetPrivateProfileString("H2RAM", "ECRAMBASE", defaultText, str, bufferSize, Application.StartupPath + @"\oem.ini");
                 if (str.ToString() == "null")
                 {
                     return;
@@ -979,7 +979,7 @@ namespace ControlCenterTray
             // it fires at the WinForms default of 100 ms. FixMOF runs before the airplane check.
             FixAirplane.Stop();
             FixMOF();
-            CheckAirplan();
+            CheckAirplane();
         }
         private void FixMOF()
         {

@@ -96,7 +96,7 @@ namespace ControlCenterTray.Tests
                 Assert.True(Tray.WaitFor(() => tray.Read("brightness") == "50"), "push " + tray.Read("brightness"));
                 tray.Write("battery", 60);
                 tray.Hotkey("Arg001^122");
-                Assert.True(Tray.WaitFor(() => tray.Read("brightness") == "70"), "restore " + tray.Read("brightness") + tray.Field("SaveBrigtness") + tray.Field("LockBrightness"));
+                Assert.True(Tray.WaitFor(() => tray.Read("brightness") == "70"), "restore " + tray.Read("brightness") + tray.Field("SaveBrightness") + tray.Field("LockBrightness"));
             }
         }
 
